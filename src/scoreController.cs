@@ -104,8 +104,7 @@ public class ScoreController : MonoBehaviour {
 	}
 
 	public int getScore(int category) {
-			// Takes a zero-based index, unlike incrementScore.
-			return this.categoryScores [category];
+			return this.categoryScores [category - 1];
 	}
 
 	public int[] getScores() {

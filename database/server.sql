@@ -1,0 +1,29 @@
+-- The game's server schema: players, school classes and their scores.
+CREATE TABLE IF NOT EXISTS ChemUserClass (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    Name VARCHAR(100) NOT NULL UNIQUE,
+    PassPhrase VARCHAR(100) NOT NULL,
+    ExpDate DATE NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS ChemUser (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    Nickname VARCHAR(100) NOT NULL UNIQUE,
+    GMail VARCHAR(255) NOT NULL UNIQUE,
+    ClassID INT NULL,
+    FOREIGN KEY (ClassID) REFERENCES ChemUserClass (ID) ON DELETE SET NULL
+);
+
+CREATE TABLE IF NOT EXISTS ChemUserScore (
+    UserID INT PRIMARY KEY,
+    ChemBox VARCHAR(20) NOT NULL DEFAULT '1',
+    Kategorie1Achieved INT NOT NULL DEFAULT 0,
+    Kategorie2Achieved INT NOT NULL DEFAULT 0,
+    Kategorie3Achieved INT NOT NULL DEFAULT 0,
+    Kategorie4Achieved INT NOT NULL DEFAULT 0,
+    Kategorie1Max INT NOT NULL DEFAULT 0,
+    Kategorie2Max INT NOT NULL DEFAULT 0,
+    Kategorie3Max INT NOT NULL DEFAULT 0,
+    Kategorie4Max INT NOT NULL DEFAULT 0,
+    FOREIGN KEY (UserID) REFERENCES ChemUser (ID) ON DELETE CASCADE
+);

@@ -1,0 +1,2 @@
+public class TaskHelperChapter05 : TaskHelper {
+}

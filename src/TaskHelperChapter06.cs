@@ -1,0 +1,2 @@
+public class TaskHelperChapter06 : TaskHelper {
+}

@@ -1,0 +1,2 @@
+public class TaskHelperChapter07 : TaskHelper {
+}
