@@ -28,6 +28,17 @@ public class ChapterTests : GameTest {
         return item;
     }
 
+    /// <summary>The relation, hidden until it shows, and the target at x = 10, tagged Container, that shows it.</summary>
+    static T BuildTarget<T>(string name, System.Type relationController, out GameObject relation) where T : ItemToMatchController {
+        relation = Make("Relation", typeof(Animator), typeof(AudioSource), relationController);
+        relation.SetActive(false);
+        GameObject container = Make(name, new Vector3(10, 0), typeof(Animator), typeof(BoxCollider2D), typeof(T));
+        container.tag = "Container";
+        T target = container.GetComponent<T>();
+        Set(target, "relationToDisplay", relation);
+        return target;
+    }
+
     static void Play(GameObject item, GameObject generator, GameObject target) {
         Host.Click(generator);
         Host.Drag(item, target);
@@ -38,13 +49,9 @@ public class ChapterTests : GameTest {
         BuildItem("Item", "MatchingItem", "Generator", "ItemCreator");
         BuildHelper("01", 3);
         GameObject background = Make("ActivityBackground", typeof(Animator));
-        GameObject relation = Make("Relation", typeof(Animator), typeof(AudioSource), typeof(AdvancedRelationController));
-        relation.SetActive(false);
-        GameObject container = Make("Container", new Vector3(10, 0), typeof(Animator), typeof(BoxCollider2D), typeof(ItemToMatchController));
-        container.tag = "Container";
-        ItemToMatchController target = container.GetComponent<ItemToMatchController>();
+        ItemToMatchController target = BuildTarget<ItemToMatchController>("Container", typeof(AdvancedRelationController), out GameObject relation);
+        GameObject container = target.gameObject;
         Set(target, "activityBackground", background);
-        Set(target, "relationToDisplay", relation);
         target.maxCount = 2;
         target.useFrameHighlighting = true;
         Host.Frame();
@@ -111,16 +118,12 @@ public class ChapterTests : GameTest {
         Make("Recipe", typeof(RecipeController));
         GameObject honeyDrop = Make("HoneyDrop", typeof(Animator));
         honeyDrop.SetActive(false);
-        GameObject relation = Make("Relation", typeof(Animator), typeof(AudioSource), typeof(RelationControllerRelationChapter05));
-        relation.SetActive(false);
-        GameObject bowl = Make("Bowl", new Vector3(10, 0), typeof(Animator), typeof(BoxCollider2D), typeof(ItemToMatchControllerRelationChapter05));
-        bowl.tag = "Container";
-        ItemToMatchControllerRelationChapter05 target = bowl.GetComponent<ItemToMatchControllerRelationChapter05>();
+        ItemToMatchControllerRelationChapter05 target = BuildTarget<ItemToMatchControllerRelationChapter05>("Bowl", typeof(RelationControllerRelationChapter05), out GameObject relation);
+        GameObject bowl = target.gameObject;
         Set(target, "honeyDrop", honeyDrop);
         Set(target, "honey", honey);
         Set(target, "cocoa", cocoa);
         Set(target, "cocoaBean", GameObject.Find("CocoaBean"));
-        Set(target, "relationToDisplay", relation);
         target.maxCount = 1;
         target.honeyCount = 1;
         Host.Frame();

@@ -166,7 +166,7 @@ namespace UnityEngine {
         public static float time => Host.frameCount * deltaTime;
     }
 
-    public enum KeyCode { None, Escape, Return, Space }
+    public enum KeyCode { None, Escape }
 
     public static class Input {
         public static Vector3 mousePosition;
@@ -313,15 +313,10 @@ namespace UnityEngine {
         public void Play() => startedAt = Time.time;
     }
 
+    /// <summary>Prints audio NAME when it plays; there is no sound.</summary>
     public class AudioSource : Behaviour {
-        public bool isPlaying;
-
-        public void Play() {
-            isPlaying = true;
-            Console.WriteLine("audio " + name);
-        }
-
-        public void Stop() => isPlaying = false;
+        public void Play() => Console.WriteLine("audio " + name);
+        public void Stop() { }
     }
 }
 
