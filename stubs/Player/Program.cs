@@ -27,7 +27,7 @@ public static class Program {
                 continue;
             }
             try {
-                Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries), line);
+                Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
             } catch (Exception e) {
                 Console.WriteLine("line " + number + ": " + (e is TargetInvocationException ? e.InnerException : e).Message);
             }
@@ -37,9 +37,9 @@ public static class Program {
     }
 
     /// <summary>The words from index on, as written.</summary>
-    static string Rest(string line, int index) => string.Join(" ", line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(index));
+    static string Rest(string[] words, int index) => string.Join(" ", words.Skip(index));
 
-    static void Run(string[] words, string line) {
+    static void Run(string[] words) {
         switch (words[0]) {
             case "build":
                 Host.buildScenes.Clear();
@@ -52,7 +52,7 @@ public static class Program {
                 Build(words);
                 break;
             case "set":
-                Set(words[1], words[2], Rest(line, 3));
+                Set(words[1], words[2], Rest(words, 3));
                 break;
             case "frames":
                 Host.Frames(int.Parse(words[1]));
@@ -70,10 +70,10 @@ public static class Program {
                 Host.PressKey(Enum.Parse<KeyCode>(words[1]));
                 break;
             case "type":
-                Find(words[1]).GetComponent<InputField>().text = Rest(line, 2);
+                Find(words[1]).GetComponent<InputField>().text = Rest(words, 2);
                 break;
             case "call":
-                Find(words[1]).SendMessage(words[2], words.Length > 3 ? Rest(line, 3) : null);
+                Find(words[1]).SendMessage(words[2], words.Length > 3 ? Rest(words, 3) : null);
                 break;
             case "show":
                 Show(Find(words[1]).transform, "");
