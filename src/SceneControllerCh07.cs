@@ -29,6 +29,8 @@ public class SceneControllerCh07 : MonoBehaviour
     [SerializeField]
     private Sprite HighlightSprite;
 
+    private bool dropStarted = false;
+
 
     /// <summary>
     /// Both question marks appear with the PSE, so each mass can later replace its own.
@@ -73,8 +75,10 @@ public class SceneControllerCh07 : MonoBehaviour
     {
         // Checks activeInHierarchy, so both masses must be visible in the scene, not just flagged
         // active.
-        if (FeMass.activeInHierarchy && AlMass.activeInHierarchy)
+        // A second click within the wait starts no second drop.
+        if (FeMass.activeInHierarchy && AlMass.activeInHierarchy && !dropStarted)
         {
+            dropStarted = true;
             StartCoroutine(DropAluminiumFromFormula());
         }
     }

@@ -45,8 +45,10 @@ public class ScoreController : MonoBehaviour {
 	private void countScores() {
 			for (int i = 0; i < this.numberOfMoleculesInDatabase; i++) {
 				Debug.Log ("index: "+i);
-				if ((int)moleculeDatabase.Rows [i] ["Unlocked"] == 1) {
-					this.incrementScore ((int)moleculeDatabase.Rows [i] ["Category"]);
+				int category = (int)moleculeDatabase.Rows [i] ["Category"];
+				// Categories outside 1 to 4 are left out, as in countCategoryMax.
+				if ((int)moleculeDatabase.Rows [i] ["Unlocked"] == 1 && category >= 1 && category <= 4) {
+					this.incrementScore (category);
 				}
 			}
 	}

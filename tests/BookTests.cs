@@ -81,13 +81,15 @@ public class BookTests : GameTest {
         DataTable molecules = BuildGamefield().GetDatabase();
         molecules.Rows[0]["Unlocked"] = 1;
         molecules.Rows[11]["Unlocked"] = 1;
+        molecules.Rows[1]["Unlocked"] = 1;
+        molecules.Rows[1]["Category"] = 5;
         ScoreController score = Make("Score", typeof(ScoreController)).GetComponent<ScoreController>();
         Host.Frames(2);
 
         Assert.Equal(1, score.getScore(1));
         Assert.Equal(1, score.getScore(4));
         Assert.Equal(1, PlayerPrefs.GetInt("Kategorie4Achieved"));
-        Assert.Equal(4, PlayerPrefs.GetInt("Kategorie1Max"));
+        Assert.Equal(3, PlayerPrefs.GetInt("Kategorie1Max"));
         Assert.Equal(1, Convert.ToInt32(Sql("SELECT Kategorie1Achieved FROM ChemUserScore WHERE UserID = @p0", user)));
         Assert.Equal(2, Convert.ToInt32(Sql("SELECT Kategorie4Max FROM ChemUserScore WHERE UserID = @p0", user)));
     }
