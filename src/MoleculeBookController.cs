@@ -42,14 +42,14 @@ public class MoleculeBookController : MonoBehaviour {
 	public void redrawMolecules() {
 		this.clearMoleculeContainer();
 		// The table is fetched again on each redraw so that new unlocks show up.
-		this.moleculeDatabase = (DataTable)GameObject.FindGameObjectWithTag("Gamefield").GetComponent<GamefieldController>().GetDatabase();
+		this.moleculeDatabase = GameObject.FindGameObjectWithTag("Gamefield").GetComponent<GamefieldController>().GetDatabase();
 		this.listFromCategory(this.selectedCategory);
 		this.updateCategoryButtons();
 	}
 
 	public void redrawMolecules(int category) {
 		this.clearMoleculeContainer();
-		this.moleculeDatabase = (DataTable)GameObject.FindGameObjectWithTag("Gamefield").GetComponent<GamefieldController>().GetDatabase();
+		this.moleculeDatabase = GameObject.FindGameObjectWithTag("Gamefield").GetComponent<GamefieldController>().GetDatabase();
 		this.listFromCategory(category);
 		this.updateCategoryButtons();
 	}
@@ -106,7 +106,7 @@ public class MoleculeBookController : MonoBehaviour {
 		// display rows on screen
 		int rowsToDisplay = (int)System.Math.Ceiling((double)rows / (double)columnsToDisplay);
 		// update list space by rowsizes
-		this.scrollviewSpace.GetComponent<RectTransform>().sizeDelta = new Vector2(0, (int)rowsToDisplay * rowSize);
+		this.scrollviewSpace.GetComponent<RectTransform>().sizeDelta = new Vector2(0, rowsToDisplay * rowSize);
 		int iCounter = 0;
 		for (int k = 0; k < rowsToDisplay; k++) {
 			for(int j = 0; j < columnsToDisplay; j++){
@@ -136,7 +136,7 @@ public class MoleculeBookController : MonoBehaviour {
 		// give 3 rows and a height of 3 * 60 = 180.
 		int rowsToDisplay = (int)System.Math.Ceiling((double)numberInCategory / (double)columnsToDisplay);
 		// update list space by rowsize
-	  this.scrollviewSpace.GetComponent<RectTransform>().sizeDelta = new Vector2(0, (int)rowsToDisplay * rowSize);
+	  this.scrollviewSpace.GetComponent<RectTransform>().sizeDelta = new Vector2(0, rowsToDisplay * rowSize);
 		int iCounter = 0;
 		for (int k = 0; k < rowsToDisplay; k++) {
 			for(int j = 0; j < columnsToDisplay; j++){

@@ -22,7 +22,7 @@ public class ScoreController : MonoBehaviour {
 	}
 
 	public void updatePlayerPrefs () {
-		this.moleculeDatabase = (DataTable)GameObject.FindGameObjectWithTag("Gamefield").GetComponent<GamefieldController>().GetDatabase();
+		this.moleculeDatabase = GameObject.FindGameObjectWithTag("Gamefield").GetComponent<GamefieldController>().GetDatabase();
 		this.numberOfMoleculesInDatabase = this.moleculeDatabase.Rows.Count;
 		Debug.Log ("numberOfMoleculesInDatabase = " + this.numberOfMoleculesInDatabase + ", maxsend = " + this.maxsend);
 		
